@@ -265,7 +265,8 @@ namespace ZENLEREX.Win.Frm
                 _Detail.Columns.Add("RowNo", typeof(int));
                 for (int iCol = 1; iCol < BillGridInput.Cols.Count; iCol++)
                     _Detail.Columns.Add(BillGridInput.Cols[iCol].Name);
-                for (int iRow = 0; iRow < BillGridInput.AvailabilityDataRows; iRow++)
+                int iRows = BillGridInput.AvailabilityDataRows;
+                for (int iRow = 0; iRow < iRows; iRow++)
                 {
                     DataRow _DetailRow = _Detail.Rows.Add(_HeadRow[QueryConditionObjectCode], iRow + 1);
                     for (int iCol = 1; iCol < BillGridInput.Cols.Count; iCol++)
