@@ -266,13 +266,13 @@ namespace ZENLEREX.Client.PM
         private bool JudgeGridRowCol(GridInput _GridInput, int iRow)
         {
             //取得“控制行数”控件的值
-            int i = int.Parse(((MyInputText)FindControl("FixRows")).TextBoxText);
+            int iFixRows = int.Parse(((MyInputText)FindControl("FixRows")).TextBoxText);
             //第(XX)行,
             string strInfo = "第(" + System.Convert.ToString(iRow - _GridInput.Rows.Fixed + 1).Trim() + ")行,";
             // Heading row 2 must be filled in only when the heading-row count is 2 or more. With a
             // count of 1 an empty value passes, and the FixRows leave handler has already cleared
             // the column.
-            if (i >= 2)
+            if (iFixRows >= 2)
             {
                 if (_GridInput[iRow, "HeaderText2"] == null || _GridInput[iRow, "HeaderText2"].ToString().Trim() == "")
                 {
@@ -286,7 +286,7 @@ namespace ZENLEREX.Client.PM
                 }
             }
 
-            if (i >= 3)
+            if (iFixRows >= 3)
             {
                 if (_GridInput[iRow, "HeaderText3"] == null || _GridInput[iRow, "HeaderText3"].ToString().Trim() == "")
                 {
@@ -616,19 +616,19 @@ namespace ZENLEREX.Client.PM
             //取得该列的名字
             string strColName = _GridInput.Cols[_GridInput.Col].Name.Trim();
             //取得“控制行数”控件的值
-            int i = int.Parse(((MyInputText)FindControl("FixRows")).TextBoxText);
+            int iFixRows = int.Parse(((MyInputText)FindControl("FixRows")).TextBoxText);
             // Editability is recomputed whenever the cursor enters these columns. This covers a
             // FixRows value that changed without its leave handler refreshing the grid.
             if (strColName == "HeaderText2")
             {
-                if (i >= 2)
+                if (iFixRows >= 2)
                     _GridInput.Cols[strColName].AllowEditing = true;
                 else
                     _GridInput.Cols[strColName].AllowEditing = false;
             }
             if (strColName == "HeaderText3")
             {
-                if (i >= 3)
+                if (iFixRows >= 3)
                     _GridInput.Cols[strColName].AllowEditing = true;
                 else
                     _GridInput.Cols[strColName].AllowEditing = false;
@@ -642,10 +642,10 @@ namespace ZENLEREX.Client.PM
             if (_SenderText.Name == "FixRows")
             {
                 //取得“控制行数”控件的值
-                int i = int.Parse(((MyInputText)FindControl("FixRows")).TextBoxText);
+                int iFixRows = int.Parse(((MyInputText)FindControl("FixRows")).TextBoxText);
                 GridInput _GridInput = (GridInput)FindControl(GridInputName);
 
-                if (i >= 2)
+                if (iFixRows >= 2)
                     _GridInput.Cols["HeaderText2"].AllowEditing = true;
                 else
                 {
@@ -659,7 +659,7 @@ namespace ZENLEREX.Client.PM
                         _GridInput[n, "HeaderText2"] = null;
                     }
                 }
-                if (i >= 3)
+                if (iFixRows >= 3)
                     _GridInput.Cols["HeaderText3"].AllowEditing = true;
                 else
                 {
